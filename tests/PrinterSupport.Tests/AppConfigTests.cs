@@ -73,11 +73,13 @@ namespace PrinterSupport.Tests
         public void EnsureConfigMigrated_WithoutDefault_LeavesConfigUntouched()
         {
             StartWith(null);
+            File.Delete("Log.txt");
             File.WriteAllText(AppConfig.ConfigPath, "printer_name_yupack=Office Printer\n");
 
             AppConfig.EnsureConfigMigrated();
 
             Assert.Equal("printer_name_yupack=Office Printer\n", File.ReadAllText(AppConfig.ConfigPath));
+            Assert.False(File.Exists("Log.txt"));
         }
 
         [Fact]

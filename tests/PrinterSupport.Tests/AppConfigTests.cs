@@ -15,7 +15,7 @@ namespace PrinterSupport.Tests
         /// </summary>
         private static void StartWith(params string[] defaultLines)
         {
-            if (File.Exists(AppConfig.ConfigPath)) File.Delete(AppConfig.ConfigPath);
+            File.Delete(AppConfig.ConfigPath);
             if (defaultLines == null) File.Delete(AppConfig.DefaultConfigPath);
             else File.WriteAllLines(AppConfig.DefaultConfigPath, defaultLines);
         }

@@ -221,9 +221,7 @@ namespace PrinterSupport
         {
             ConfigData config = AppConfig.getDictionaryConfig(AppConfig.ConfigPath);
 
-            // TryGetValue gives the same result as the indexer here: an absent url_socket reads as
-            // "".
-            ConfigVaribales.url_socket = config.TryGetValue("url_socket", out string _00) ? _00 : "";
+            ConfigVaribales.url_socket = config["url_socket"];
             ConfigVaribales.printer_picking_list = config["printer_name_picking_list"];
             ConfigVaribales.label_printer_picking_list = config["label_printer_picking_list"];
             ConfigVaribales.printer_order_information = config["printer_name_order_information"];
